@@ -38,17 +38,16 @@ namespace WL
 			switch (this.eGetTypeWL())
 			{
 				case 24:
-					// The '%' prefix forces "y" to be read as a custom pattern; 2024-03-05 gives
-					// "20240305".
-					valeur = stDateTime.ToString("%yyyy%MM%dd");
+					// 2024-03-05 gives "20240305".
+					valeur = stDateTime.ToString("yyyyMMdd");
 					break;
 				case 25:
 					// Seconds and milliseconds are dropped, so 14:07:59 gives "1407".
-					valeur = stDateTime.ToString("HH%mm");
+					valeur = stDateTime.ToString("HHmm");
 					break;
 				default:
 					// Example: 2024-03-05 14:07:59.123 gives "20240305140759123".
-					valeur = stDateTime.ToString("%yyyy%MM%dd%HH%mm%ss%fff");
+					valeur = stDateTime.ToString("yyyyMMddHHmmssfff");
 					break;
 			}
 
@@ -242,6 +241,7 @@ namespace WL
 			{
 				errMan.LeveErreurWL(nCodeErreur, 0, 0);
 			}
+			_OnSetValeur();
 			return this;
 		}
 
@@ -252,6 +252,7 @@ namespace WL
 			{
 				errMan.LeveErreurWL(nCodeErreur, 0, 0);
 			}
+			_OnSetValeur();
 			return this;
 		}
 
