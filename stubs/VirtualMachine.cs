@@ -249,10 +249,8 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void PushValue(CSLevel* pclNiveau, object pValeur)
     {
-        int bObjet;
-        CAny* pclAny = AllocateAny(pValeur, null, null, &bObjet);
-        pclNiveau->m_eType = pclAny->m_eType;
-        pclNiveau->m_pValeur = bObjet != 0 ? GCHandle.ToIntPtr(GCHandle.Alloc(pValeur)).ToInt64() : (long)pclAny;
+        pclNiveau->m_eType = GetNativeTypeCode(pValeur);
+        pclNiveau->m_pValeur = pclNiveau->m_eType == 65024 ? GCHandle.ToIntPtr(GCHandle.Alloc(pValeur)).ToInt64() : (long)AllocateAny(pValeur, null, null, null);
     }
 
     internal static unsafe void SetErrorFromException(CXError* pclError, Exception e, long nCode)
