@@ -155,7 +155,7 @@ internal partial class Module1
         }
         if (pclAny != null)
         {
-            variable.CopieObjetVersAnyWL(pclAny, pObject, eType);
+            variable.Affecte(pclAny, pObject, eType);
         }
     }
 

@@ -69,6 +69,9 @@ internal static unsafe class variable
         return pclAny->m_hValeur == 0 ? null : GCHandle.FromIntPtr(new IntPtr(pclAny->m_hValeur)).Target;
     }
 
+    /// <summary>
+    /// Fills the any with a .NET value under the type code given.
+    /// </summary>
     internal static void Affecte(CAny* pclAny, object pValeur, ushort eType)
     {
         if (pclAny->m_hValeur == 0)
@@ -205,11 +208,6 @@ internal static unsafe class variable
         }
         return true;
     }
-
-    /// <summary>
-    /// Fills the any with a .NET value under the type code given.
-    /// </summary>
-    internal static void CopieObjetVersAnyWL(CAny* pclAny, object pValeur, ushort eType) { Affecte(pclAny, pValeur, eType); }
 }
 
 internal static unsafe class initialisation
