@@ -90,12 +90,9 @@ internal partial class Module1
         completionFlag = true;
     }
 
-    internal static void OnLastDomainExit()
+    internal static unsafe void OnLastDomainExit()
     {
-        unsafe
-        {
-            RunExitCallbacks(null);
-        }
+        RunExitCallbacks(null);
     }
 
     /// <summary>

@@ -86,7 +86,7 @@ namespace WL.Tests
             Assert.IsType<WDBooleen>(clProjet.AppelComposante(1, 4, true));
             Assert.IsType<WDDateHeure>(clProjet.AppelComposante(1, 4, DateTime.Now));
             Assert.Null(clProjet.AppelComposante(1, 5, null));
-            Assert.Throws<Exception>(() => clProjet.AppelComposante(9, 9, null));
+            Assert.Contains("9, 9", Assert.Throws<Exception>(() => clProjet.AppelComposante(9, 9, null)).Message);
 
             CVMNet* pclEnfant = clConteneur.pclEnfant();
             Assert.Equal(42, new Projet(new Conteneur(pclEnfant)).AppelComposante(1, 2, new object[] { 40, 2 }).getInt());
