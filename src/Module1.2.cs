@@ -221,6 +221,98 @@ internal partial class Module1
     }
 
     /// <summary>
+    /// Pushes the value of field or property number nNumeroMembre of the type on gcrObj (null for a
+    /// static member). Gives 0 with the error in the operation record when the read fails.
+    /// </summary>
+    internal static unsafe int ReadMember(CDotNetType* i, object gcrObj, int nNumeroMembre, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    {
+        return AccessMember(i, nNumeroMembre, pstOperation, pMember => PushValue(pclPile, GetMemberValue(pMember, gcrObj)));
+    }
+
+    /// <summary>
+    /// Sets that member to the value of the level, converted to the member's type.
+    /// </summary>
+    internal static unsafe int WriteMember(CDotNetType* i, object gcrObj, int nNumeroMembre, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    {
+        return AccessMember(i, nNumeroMembre, pstOperation, pMember =>
+        {
+            if (pMember is System.Reflection.FieldInfo pFieldInfo)
+            {
+                pFieldInfo.SetValue(gcrObj, PopValueAs(pclPile, pFieldInfo.FieldType, pstOperation));
+            }
+            else
+            {
+                System.Reflection.PropertyInfo pPropertyInfo = (System.Reflection.PropertyInfo)pMember;
+                pPropertyInfo.SetValue(gcrObj, PopValueAs(pclPile, pPropertyInfo.PropertyType, pstOperation), null);
+            }
+        });
+    }
+
+    /// <summary>
+    /// Pushes the element, at the nDimension indices of pnTabDimension, of the array that the member holds.
+    /// </summary>
+    internal static unsafe int ReadElement(CDotNetType* i, object gcrObj, int nNumeroMembre, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    {
+        return AccessMember(i, nNumeroMembre, pstOperation, pMember =>
+            PushValue(pclPile, ((System.Array)GetMemberValue(pMember, gcrObj)).GetValue(GetIndices(nDimension, pnTabDimension))));
+    }
+
+    /// <summary>
+    /// Sets that element to the value of the level, converted to the array's element type.
+    /// </summary>
+    internal static unsafe int WriteElement(CDotNetType* i, object gcrObj, int nNumeroMembre, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation)
+    {
+        return AccessMember(i, nNumeroMembre, pstOperation, pMember =>
+        {
+            System.Array tabElements = (System.Array)GetMemberValue(pMember, gcrObj);
+            tabElements.SetValue(PopValueAs(pclPile, tabElements.GetType().GetElementType(), pstOperation), GetIndices(nDimension, pnTabDimension));
+        });
+    }
+
+    /// <summary>
+    /// Runs fAccess on member number nNumeroMembre of the type's GetMembers(), which must be a field
+    /// or a property: 1 when it succeeds, else 0 with the error in the operation record.
+    /// </summary>
+    private static unsafe int AccessMember(CDotNetType* i, int nNumeroMembre, STOperationDotNet* pstOperation, System.Action<System.Reflection.MemberInfo> fAccess)
+    {
+        try
+        {
+            System.Reflection.MemberInfo pMember = GetHandleType(&i->m_hType).GetMembers()[nNumeroMembre];
+            if (!(pMember is System.Reflection.FieldInfo) && !(pMember is System.Reflection.PropertyInfo))
+            {
+                throw new System.MissingMemberException(pMember.DeclaringType.FullName, pMember.Name);
+            }
+            fAccess(pMember);
+            return 1;
+        }
+        catch (System.Exception err)
+        {
+            // A property's own exception arrives wrapped.
+            SetErrorFromException(&pstOperation->m_clErreur, err.InnerException ?? err, 0L);
+            return 0;
+        }
+    }
+
+    private static object GetMemberValue(System.Reflection.MemberInfo pMember, object gcrObj)
+    {
+        if (pMember is System.Reflection.FieldInfo pFieldInfo)
+        {
+            return pFieldInfo.GetValue(gcrObj);
+        }
+        return ((System.Reflection.PropertyInfo)pMember).GetValue(gcrObj, null);
+    }
+
+    private static unsafe int[] GetIndices(int nDimension, int* pnTabDimension)
+    {
+        int[] tabIndices = new int[nDimension];
+        for (int nIndice = 0; nIndice < nDimension; nIndice++)
+        {
+            tabIndices[nIndice] = pnTabDimension[nIndice];
+        }
+        return tabIndices;
+    }
+
+    /// <summary>
     /// The method of that name whose parameter types are exactly those of the WL codes given.
     /// </summary>
     internal static unsafe System.Reflection.MethodInfo FindExactMethod(CDotNetType* i, object gcrObj, STMethodeDotNet* pstMethode, STOperationDotNet* pstOperation)

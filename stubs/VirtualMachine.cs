@@ -287,16 +287,4 @@ internal partial class Module1
     internal static unsafe int GetMinute(CDateTimeBase* p) { return p->m_nMinute; }
     internal static unsafe int GetSecond(CDateTimeBase* p) { return p->m_nSeconde; }
     internal static unsafe int GetMillisecond(CDateTimeBase* p) { return p->m_nMilliseconde; }
-
-    // No file here defines the VM's member numbering: member and element access fail with an error.
-    internal static unsafe int ReadMember(CDotNetType* i, object gcrObj, int nNumeroMembre, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation) { return nAccesNonDisponible(pstOperation); }
-    internal static unsafe int WriteMember(CDotNetType* i, object gcrObj, int nNumeroMembre, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation) { return nAccesNonDisponible(pstOperation); }
-    internal static unsafe int ReadElement(CDotNetType* i, object gcrObj, int nNumeroMembre, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation) { return nAccesNonDisponible(pstOperation); }
-    internal static unsafe int WriteElement(CDotNetType* i, object gcrObj, int nNumeroMembre, CSLevel* pclPile, int nDimension, int* pnTabDimension, STOperationDotNet* pstOperation) { return nAccesNonDisponible(pstOperation); }
-
-    private static unsafe int nAccesNonDisponible(STOperationDotNet* pstOperation)
-    {
-        SetErrorFromException(&pstOperation->m_clErreur, new NotSupportedException(), 0L);
-        return 0;
-    }
 }

@@ -56,6 +56,40 @@ namespace WL.Tests
             Module1.ReleaseType(pclType);
         }
 
+        public static class Membres
+        {
+            public static int Champ = 4;
+            public static string Texte { get; set; } = "a";
+            public static double[,] Tableau = new double[2, 3];
+            public static void Methode() { }
+        }
+
+        [Fact]
+        public void TheVMReadsAndWritesStaticMembersAndElements()
+        {
+            System.Reflection.MemberInfo[] tabMembres = typeof(Membres).GetMembers();
+            Func<string, int> fNumero = sNom => Array.FindIndex(tabMembres, pMembre => pMembre.Name == sNom);
+            CDotNetType* pclType = TypeDe(typeof(Membres), new System.Reflection.MethodInfo[0]);
+            STOperationDotNet stOperation = new STOperationDotNet();
+            CSLevel stNiveau = new CSLevel();
+            Assert.Equal(1, Module1.ReadMemberValue(pclType, fNumero("Champ"), &stNiveau, 0, null, &stOperation));
+            Assert.Equal(4, Module1.PopValueAs(&stNiveau, typeof(int), &stOperation));
+            stNiveau = Niveau("b");
+            Assert.Equal(1, Module1.WriteMemberValue(pclType, fNumero("Texte"), &stNiveau, 0, null, &stOperation));
+            Assert.Equal("b", Membres.Texte);
+
+            int* pnIndices = stackalloc int[2] { 1, 2 };
+            stNiveau = Niveau(2.5);
+            Assert.Equal(1, Module1.WriteArrayElement(pclType, fNumero("Tableau"), &stNiveau, 2, pnIndices, &stOperation));
+            stNiveau = new CSLevel();
+            Assert.Equal(1, Module1.ReadArrayElement(pclType, fNumero("Tableau"), &stNiveau, 2, pnIndices, &stOperation));
+            Assert.Equal(2.5, Module1.PopValueAs(&stNiveau, typeof(double), &stOperation));
+
+            Assert.Equal(0, Module1.ReadMemberValue(pclType, fNumero("Methode"), &stNiveau, 0, null, &stOperation));
+            Assert.Contains("Methode", Module1.ReadAnsiString((sbyte*)stOperation.m_clErreur.m_pszMessage));
+            Module1.ReleaseType(pclType);
+        }
+
         [Fact]
         public void LookupIsExactThenCompatibleThenNone()
         {
