@@ -88,7 +88,7 @@ internal static unsafe class variable
 
     internal static void CopieCVersAnyWL(CAny* pclAny, sbyte* pszChaine)
     {
-        Affecte(pclAny, Marshal.PtrToStringAnsi(new IntPtr(pszChaine)), 19);
+        Affecte(pclAny, Module1.ReadAnsiString(pszChaine), 19);
     }
 
     internal static void CopieDoubleVersAnyWL(CAny* pclAny, double dValeur) { Affecte(pclAny, dValeur, 12); }
