@@ -1,6 +1,7 @@
 // Stand-in for the WL virtual machine (a whole engine that runs compiled WL code, not rebuilt
-// here). It keeps the VM's state: whether a library is loaded, the last error, the instance ids
-// and the component procedures its host part registers as .NET delegates. It runs no WL code.
+// here). It keeps the VM's state: whether a library is loaded, the calls in progress, the last
+// error, the instance ids and the component procedures its host part registers as .NET delegates.
+// It runs no WL code.
 // It also holds the VM's own structures that Module1's .NET bridge reads and writes.
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,7 @@ public static unsafe class vmnet
     {
         internal bool m_bCharge;
         internal long m_nDerniereInstance;
+        internal int m_nAppelsEnCours;
         internal IntPtr m_pszErreur;
         internal Dictionary<(int, int), Func<object[], object>> m_tabProcedure = new Dictionary<(int, int), Func<object[], object>>();
     }
@@ -213,10 +215,14 @@ internal partial class Module1
     internal static unsafe void but(CVMNet* pclVM) { vmnet.Etat(pclVM).m_bCharge = false; }
 
     /// <summary>
-    /// The call bracket: it matters only to the engine's own call stack, which this stand-in has
-    /// not.
+    /// Opens a method's call: the VM counts the calls in progress.
     /// </summary>
-    internal static unsafe void buy(CVMNet* pclVM) { }
+    internal static unsafe void buy(CVMNet* pclVM) { vmnet.Etat(pclVM).m_nAppelsEnCours++; }
+
+    /// <summary>
+    /// Closes the call that buy opened.
+    /// </summary>
+    internal static unsafe void EndCall(CVMNet* pclVM) { vmnet.Etat(pclVM).m_nAppelsEnCours--; }
 
     /// <summary>
     /// Runs a method of a class: nonzero when a library is loaded, else 0 with an error.

@@ -35,6 +35,7 @@ namespace WL.Tests
             CClasseWDL.PrepareAppel();
             CClasseWDL.AppelMethodeStatique(1, 1, 0);
             CClasseWDL.TermineAppel();
+            Assert.Equal(0, vmnet.Etat(Module1.gpclAccesVM).m_nAppelsEnCours);
             CClasseWDL.TermVM();
             AssertVMError(() => CClasseWDL.AppelMethodeStatique(-1, 1, 1, 0));
             AssertVMError(CClasseWDL.xThrowVMError);

@@ -95,7 +95,7 @@ public partial class CClasseWDL
     /// </summary>
     public static unsafe void TermineAppel()
     {
-        Module1.buy(Module1.gpclAccesVM);
+        Module1.EndCall(Module1.gpclAccesVM);
     }
 
     /// <summary>
