@@ -44,7 +44,10 @@ internal static class errMan
 
 internal partial class Module1
 {
-    internal static void apq(int nCode)
+    /// <summary>
+    /// Raises the WL error of that code.
+    /// </summary>
+    internal static void ThrowWLError(int nCode)
     {
         errMan.LeveErreurWL(nCode, 0, 0);
     }

@@ -27,10 +27,10 @@ public class WDObjet
     /// <returns></returns>
     public virtual WDObjet pclGetClone()
     {
-        // Every unsupported operation in this class calls Module1.apq with the same code, 200019,
-        // then returns a neutral value: null, 0 or false. If apq returns normally, callers receive
-        // that value, so a null clone must be checked.
-        Module1.apq(200019);
+        // Every unsupported operation in this class calls Module1.ThrowWLError with the same code,
+        // 200019, then returns a neutral value: null, 0 or false. If ThrowWLError returns normally,
+        // callers receive that value, so a null clone must be checked.
+        Module1.ThrowWLError(200019);
         return null;
     }
 
@@ -73,7 +73,7 @@ public class WDObjet
         // Each setValeur overload is a separate virtual, so overriding one leaves the others
         // unsupported. C# chooses by static argument type: a byte or short argument binds here,
         // not to the long overload.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ public class WDObjet
     /// <param name="i">The date and time value</param>
     public virtual void setValeur(System.DateTime i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
     }
 
     /// <summary>
@@ -91,7 +91,7 @@ public class WDObjet
     /// <param name="i">The buffer value</param>
     public virtual unsafe void setValeur(sbyte* i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
     }
 
     /// <summary>
@@ -100,7 +100,7 @@ public class WDObjet
     /// <param name="i">The value</param>
     public virtual void setValeur(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
     }
 
     /// <summary>
@@ -111,7 +111,7 @@ public class WDObjet
     {
         // MarshalAs U1 only matters to native callers, which see the bool as a single byte.
         // Managed callers are unaffected.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ public class WDObjet
     /// <param name="i">The value</param>
     public virtual void setValeur(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
     }
 
     /// <summary>
@@ -134,7 +134,7 @@ public class WDObjet
         // The value is milliseconds since 1970-01-01 00:00:00 UTC; for example, 1000 means
         // 00:00:01 that day. A plain literal such as 5 binds to setValeur(int), so pass 5L to
         // reach this overload.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
     }
     /// <summary>
     /// Set the object with an integer value
@@ -142,7 +142,7 @@ public class WDObjet
     /// <param name="i">The value</param>
     public virtual void setValeur(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
     }
 
     /// <summary>
@@ -151,7 +151,7 @@ public class WDObjet
     /// <returns></returns>
     public virtual string getString()
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
@@ -164,7 +164,7 @@ public class WDObjet
     {
         // The neutral results 0, 0L, 0.0 and false look the same as real zero or false values.
         // Callers cannot tell an unsupported read from a genuine one by the result alone.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return 0;
     }
 
@@ -175,7 +175,7 @@ public class WDObjet
 
     public virtual long getLong()
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return 0;
     }
 
@@ -185,7 +185,7 @@ public class WDObjet
     /// <returns></returns>   
     public virtual double getDouble()
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return 0;
     }
 
@@ -196,7 +196,7 @@ public class WDObjet
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool getBoolean()
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
@@ -211,7 +211,7 @@ public class WDObjet
         // Each arithmetic family (opPlus, opMoins, opMult, opDiv, opMod) has six overloads that
         // return null in the base. A chain like a.opPlus(1).opMult(2) throws
         // NullReferenceException when the first call is not overridden.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
@@ -220,66 +220,66 @@ public class WDObjet
     /// </summary>
     public virtual WDObjet opPlus(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opPlus(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opPlus(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opPlus([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opPlus(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
     public virtual WDObjet opMoins(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMoins(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMoins(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMoins(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMoins([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMoins(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
@@ -290,72 +290,72 @@ public class WDObjet
     /// <returns></returns>
     public virtual WDObjet opMult(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMult(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMult(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMult(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMult([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMult(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
     public virtual WDObjet opDiv(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opDiv(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opDiv(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opDiv(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opDiv([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opDiv(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
@@ -370,42 +370,42 @@ public class WDObjet
         // Every comparison returns false in the base, so opSup and opInfEgal can both be false for
         // the same operand. Deriving one comparison by negating another is only valid once a
         // subclass overrides both.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSup(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSup(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSup(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSup([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSup(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
@@ -417,42 +417,42 @@ public class WDObjet
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSupEgal(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSupEgal(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSupEgal(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSupEgal(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSupEgal([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opSupEgal(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
@@ -464,42 +464,42 @@ public class WDObjet
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInf(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInf(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInf(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInf(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInf([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInf(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
@@ -511,42 +511,42 @@ public class WDObjet
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInfEgal(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInfEgal(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInfEgal(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInfEgal(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInfEgal([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opInfEgal(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
@@ -560,42 +560,42 @@ public class WDObjet
     {
         // Equals calls only the WDObjet overload of opEgal. The other opEgal overloads do not
         // affect Equals.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgal(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgal(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgal(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgal([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgal(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
@@ -609,42 +609,42 @@ public class WDObjet
     {
         // With the base bodies, opEgal and opDiff are both false, so neither can stand in for the
         // negation of the other.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opDiff(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opDiff(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opDiff(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opDiff([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opDiff(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
@@ -656,7 +656,7 @@ public class WDObjet
     {
         // opInc, opDec and opMoinsUnaire take no operand and return null in the base. Callers must
         // check the result before using it.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
@@ -666,7 +666,7 @@ public class WDObjet
     /// <returns></returns>
     public virtual WDObjet opDec()
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
@@ -676,7 +676,7 @@ public class WDObjet
     /// <returns></returns>
     public virtual WDObjet opMoinsUnaire()
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
@@ -687,37 +687,37 @@ public class WDObjet
     /// <returns></returns>
     public virtual WDObjet opMod(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMod(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMod(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMod(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMod([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
     public virtual WDObjet opMod(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
 
@@ -728,132 +728,132 @@ public class WDObjet
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opCommencePar(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opCommencePar(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opCommencePar(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opCommencePar(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opCommencePar([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opCommencePar(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalSouple(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalSouple(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalSouple(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalSouple(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalSouple([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalSouple(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalTresSouple(int i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalTresSouple(string i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalTresSouple(double i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalTresSouple(long i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalTresSouple([MarshalAs(UnmanagedType.U1)] bool i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
 
     [return:MarshalAs(UnmanagedType.U1)]
     public virtual bool opEgalTresSouple(WDObjet i)
     {
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return false;
     }
     public virtual unsafe CAny* _pclGetInternalValue()
     {
         // The base returns a null CAny pointer, so any caller must check it before dereferencing.
-        Module1.apq(200019);
+        Module1.ThrowWLError(200019);
         return null;
     }
     /// <summary>
