@@ -122,7 +122,7 @@ internal partial class Module1
     {
         if (vmnet.Etat(gpclAccesVM).m_bCharge)
         {
-            but(gpclAccesVM);
+            TerminateVM(gpclAccesVM);
         }
         ResetFirstProgress();
     }

@@ -207,27 +207,27 @@ internal partial class Module1
     /// <summary>
     /// The VM's last error text.
     /// </summary>
-    internal static unsafe sbyte* bvs(CVMNet* pclVM) { return (sbyte*)vmnet.Etat(pclVM).m_pszErreur; }
+    internal static unsafe sbyte* GetLastVMError(CVMNet* pclVM) { return (sbyte*)vmnet.Etat(pclVM).m_pszErreur; }
 
     /// <summary>
     /// Ends the VM: the library is unloaded.
     /// </summary>
-    internal static unsafe void but(CVMNet* pclVM) { vmnet.Etat(pclVM).m_bCharge = false; }
+    internal static unsafe void TerminateVM(CVMNet* pclVM) { vmnet.Etat(pclVM).m_bCharge = false; }
 
     /// <summary>
     /// Opens a method's call: the VM counts the calls in progress.
     /// </summary>
-    internal static unsafe void buy(CVMNet* pclVM) { vmnet.Etat(pclVM).m_nAppelsEnCours++; }
+    internal static unsafe void BeginCall(CVMNet* pclVM) { vmnet.Etat(pclVM).m_nAppelsEnCours++; }
 
     /// <summary>
-    /// Closes the call that buy opened.
+    /// Closes the call that BeginCall opened.
     /// </summary>
     internal static unsafe void EndCall(CVMNet* pclVM) { vmnet.Etat(pclVM).m_nAppelsEnCours--; }
 
     /// <summary>
     /// Runs a method of a class: nonzero when a library is loaded, else 0 with an error.
     /// </summary>
-    internal static unsafe int bvc(CVMNet* pclVM, ulong nContext, ulong nIdObjet, uint nIdCode, int nOptions) { return vmnet.bVerifieCharge(pclVM); }
+    internal static unsafe int CallVMMethod(CVMNet* pclVM, ulong nContext, ulong nIdObjet, uint nIdCode, int nOptions) { return vmnet.bVerifieCharge(pclVM); }
 
     internal static unsafe ushort GetLevelType(CSLevel* pclNiveau) { return pclNiveau->m_eType; }
 

@@ -23,7 +23,7 @@ public partial class CClasseWDL
     {
         // This reads the VM's latest error, so call it straight after the failing VM call. A VM
         // call in between may replace that error.
-        Module1.ThrowNativeError(Module1.bvs(Module1.gpclAccesVM));
+        Module1.ThrowNativeError(Module1.GetLastVMError(Module1.gpclAccesVM));
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ public partial class CClasseWDL
     /// </summary>
     public static unsafe void TermVM()
     {
-        Module1.but(Module1.gpclAccesVM);
+        Module1.TerminateVM(Module1.gpclAccesVM);
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ public partial class CClasseWDL
     /// </summary>
     public static unsafe void PrepareAppel()
     {
-        Module1.buy(Module1.gpclAccesVM);
+        Module1.BeginCall(Module1.gpclAccesVM);
     }
 
     /// <summary>
@@ -130,7 +130,7 @@ public partial class CClasseWDL
         // A zero result is treated as failure and turned into an exception; any nonzero result
         // counts as success. nContext is widened to ulong, so a negative context such as -1
         // arrives as 0xFFFFFFFFFFFFFFFF.
-        if(Module1.bvc(Module1.gpclAccesVM, (ulong)nContext, qwIdObjet, dwIdCode, nOptions) == 0)
+        if(Module1.CallVMMethod(Module1.gpclAccesVM, (ulong)nContext, qwIdObjet, dwIdCode, nOptions) == 0)
             xThrowVMError();
     }
 

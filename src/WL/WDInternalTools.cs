@@ -41,7 +41,7 @@ namespace WL
 			CAny* pclResultat = Module1.ConstructAny((CAny*)Module1.@new(32UL));
 			if (vmnet.VMAppelComposante(m_pclVMNet, nModule, nFonction, ppclParam, nNbParam, pclResultat) == 0)
 			{
-				Module1.ThrowNativeError(Module1.bvs(m_pclVMNet));
+				Module1.ThrowNativeError(Module1.GetLastVMError(m_pclVMNet));
 			}
 			WDValue pclRetour;
 			switch (pclResultat->m_eType)
