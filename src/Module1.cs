@@ -11,11 +11,11 @@ internal partial class Module1
 	{
 		// A uint.MaxValue reason on either field means shutdown is pending. Otherwise shutdown is
 		// pending for any DllMain reason other than 0 or 1.
-		if (__native_dllmain_reason == 4294967295U)
+		if (__native_dllmain_reason == uint.MaxValue)
 		{
 			return true;
 		}
-		if (__native_vcclrit_reason != 4294967295U)
+		if (__native_vcclrit_reason != uint.MaxValue)
 		{
 			return true;
 		}
