@@ -273,7 +273,7 @@ internal partial class Module1
 	{
 		// The ANSI copy lives in unmanaged memory only for the length of the assign call.
 		// AssignAnsiString has to copy it, because the buffer is freed right after.
-		sbyte* ptr = (sbyte*)((void*)Marshal.StringToHGlobalAnsi(clIn));
+		sbyte* ptr = (sbyte*)Marshal.StringToHGlobalAnsi(clIn);
 		AssignAnsiString(clOut, ptr);
 		IntPtr intPtr = new IntPtr(ptr);
 		Marshal.FreeHGlobal(intPtr);
@@ -353,7 +353,7 @@ internal partial class Module1
 		CAny* ptr;
 		// This follows the pattern of C++ operator new. The block is freed only if the constructor
 		// throws, and a null from new leaves ptr null.
-		CAny* ptr2 = (CAny*)(void*)global::Module1.@new(32UL);
+		CAny* ptr2 = (CAny*)@new(32UL);
 		bool flag = false;
 		try
 		{
@@ -371,7 +371,7 @@ internal partial class Module1
 		{
 			if (!flag)
 			{
-				global::Module1.delete((void*)ptr2);
+				delete(ptr2);
 			}
 		}
 		// The value is filled in even when ptr is null, so the overload has to accept a null CAny.
@@ -482,9 +482,9 @@ internal partial class Module1
 		DisposeAssembly(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -562,14 +562,14 @@ internal partial class Module1
 	{
 		IntPtr intPtr = new IntPtr(*(long*)i);
 		GCHandle gchandle = (GCHandle)intPtr;
-		return (global::System.Reflection.Module[])gchandle.Target;
+		return (System.Reflection.Module[])gchandle.Target;
 	}
 
     internal static unsafe System.Reflection.Module[] GetModuleArrayFromHandle(ModuleArrayHandle* i)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)i);
 		GCHandle gchandle = (GCHandle)intPtr;
-		return (global::System.Reflection.Module[])gchandle.Target;
+		return (System.Reflection.Module[])gchandle.Target;
 	}
 
     internal static unsafe void ReleaseConstructor(CDotNetConstructor* i)
@@ -585,9 +585,9 @@ internal partial class Module1
 		DisposeConstructor(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -659,9 +659,9 @@ internal partial class Module1
 		DisposeField(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -705,9 +705,9 @@ internal partial class Module1
 		DisposeAssemblyInfo(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     internal static unsafe int AddSearchDirectory(CDotNetFinder* i, sbyte* pszDir)
@@ -722,9 +722,9 @@ internal partial class Module1
 		DisposeInstance(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -807,9 +807,9 @@ internal partial class Module1
 		DisposeMethod(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -868,9 +868,9 @@ internal partial class Module1
 		DisposeModule(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -906,7 +906,7 @@ internal partial class Module1
 	{
 		IntPtr intPtr = new IntPtr(*(long*)i);
 		GCHandle gchandle = (GCHandle)intPtr;
-		return (global::System.Reflection.Module)gchandle.Target;
+		return (System.Reflection.Module)gchandle.Target;
 	}
 
     internal static unsafe void ReleaseParameter(CDotNetParameter* i)
@@ -922,9 +922,9 @@ internal partial class Module1
 		DisposeParameter(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -976,9 +976,9 @@ internal partial class Module1
 		DisposeProperty(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -1030,9 +1030,9 @@ internal partial class Module1
 		DisposeType(i);
 		if ((t & 1U) != 0U)
 		{
-			delete((void*)i);
+			delete(i);
 		}
-		return (void*)i;
+		return i;
 	}
 
     internal static unsafe System.Type LoadTypeByName(sbyte* pszTypeName, CXError* pclError)
@@ -1064,9 +1064,9 @@ internal partial class Module1
 		// nIndex must lie between 0 and the length returned by GetMethodCount minus 1, or the
 		// array access throws IndexOutOfRangeException. In that case the finally block deletes the
 		// 56-byte block.
-		global::System.Reflection.MethodInfo[] array = GetMethods(i);
+		System.Reflection.MethodInfo[] array = GetMethods(i);
 		CDotNetMethod* result;
-		CDotNetMethod* ptr = (CDotNetMethod*)(void*)global::Module1.@new(56UL);
+		CDotNetMethod* ptr = (CDotNetMethod*)@new(56UL);
 		bool flag = false;
 		try
 		{
@@ -1084,7 +1084,7 @@ internal partial class Module1
 		{
 			if (!flag)
 			{
-				global::Module1.delete((void*)ptr);
+				delete(ptr);
 			}
 		}
 		return (IDotNetMethod*)result;
@@ -1100,7 +1100,7 @@ internal partial class Module1
     internal static unsafe System.Reflection.MethodInfo FindMethod(CDotNetType* i, object gcrObj, STMethodeDotNet* pstMethode, STOperationDotNet* pstOperation)
 	{
 		// An exact signature match wins. The compatible-match search runs only when there is none.
-		global::System.Reflection.MethodInfo methodInfo = FindExactMethod(i, gcrObj, pstMethode, pstOperation);
+		System.Reflection.MethodInfo methodInfo = FindExactMethod(i, gcrObj, pstMethode, pstOperation);
 		if (methodInfo != null)
 		{
 			return methodInfo;
