@@ -107,9 +107,9 @@ internal partial class Module1
 		{
 			// Decrement first and capture the result, so only the domain that takes the count to
 			// zero runs OnLastDomainExit after its own app exit callback.
-			bool flag = Interlocked.Decrement(ref domainCount) == 0;
+			bool bLastDomain = Interlocked.Decrement(ref domainCount) == 0;
 			_app_exit_callback();
-			if (flag)
+			if (bLastDomain)
 			{
 				OnLastDomainExit();
 			}
@@ -126,9 +126,9 @@ internal partial class Module1
 		{
 			// This mirrors OnAppDomainExit for a load that failed part way. Any exception raised
 			// during cleanup is wrapped together with the original one rather than replacing it.
-			bool flag = Interlocked.Decrement(ref domainCount) == 0;
+			bool bLastDomain = Interlocked.Decrement(ref domainCount) == 0;
 			RunAppExitCallback();
-			if (flag)
+			if (bLastDomain)
 			{
 				OnLastDomainExit();
 			}
@@ -149,9 +149,9 @@ internal partial class Module1
 
     internal static unsafe void InvokeWithGuard(LanguageSupport* i)
 	{
-		bool isMarshalled = false;
-		// The empty try with a finally makes the increment and isMarshalled = true happen together
-		// even if a thread abort arrives. The catch blocks undo the count only when isMarshalled
+		bool bCounted = false;
+		// The empty try with a finally makes the increment and bCounted = true happen together
+		// even if a thread abort arrives. The catch blocks undo the count only when bCounted
 		// is true.
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
@@ -166,7 +166,7 @@ internal partial class Module1
 			finally
 			{
 				Interlocked.Increment(ref domainCount);
-				isMarshalled = true;
+				bCounted = true;
 			}
 			// If this throws after the count was incremented, HandleFailedCleanup gives the
 			// increment back before the load exception is thrown.
@@ -174,7 +174,7 @@ internal partial class Module1
 		}
 		catch (Exception innerException)
 		{
-			if (isMarshalled)
+			if (bCounted)
 			{
 				HandleFailedCleanup(i, innerException);
 			}
@@ -182,7 +182,7 @@ internal partial class Module1
 		}
 		catch
 		{
-			if (isMarshalled)
+			if (bCounted)
 			{
 				HandleFailedCleanup(i, null);
 			}
@@ -350,33 +350,33 @@ internal partial class Module1
 
     internal static unsafe CAny* AllocateAny(object pObject, IVMExterne* piVM, CXError* pclError, int* pbSpecial)
 	{
-		CAny* ptr;
+		CAny* pclAny;
 		// This follows the pattern of C++ operator new. The block is freed only if the constructor
-		// throws, and a null from new leaves ptr null.
-		CAny* ptr2 = (CAny*)@new(32UL);
-		bool flag = false;
+		// throws, and a null from new leaves pclAny null.
+		CAny* pBlock = (CAny*)@new(32UL);
+		bool bConstructed = false;
 		try
 		{
-			if (ptr2 != null)
+			if (pBlock != null)
 			{
-				ptr = ConstructAny(ptr2);
+				pclAny = ConstructAny(pBlock);
 			}
 			else
 			{
-				ptr = null;
+				pclAny = null;
 			}
-			flag = true;
+			bConstructed = true;
 		}
 		finally
 		{
-			if (!flag)
+			if (!bConstructed)
 			{
-				delete(ptr2);
+				delete(pBlock);
 			}
 		}
-		// The value is filled in even when ptr is null, so the overload has to accept a null CAny.
-		AllocateAny(pObject, ptr, piVM, pclError, pbSpecial);
-		return ptr;
+		// The value is filled in even when pclAny is null, so the overload has to accept a null CAny.
+		AllocateAny(pObject, pclAny, piVM, pclError, pbSpecial);
+		return pclAny;
 	}
 
     internal static System.Array AsArray(object pNetObject)
@@ -1064,30 +1064,30 @@ internal partial class Module1
 		// nIndex must lie between 0 and the length returned by GetMethodCount minus 1, or the
 		// array access throws IndexOutOfRangeException. In that case the finally block deletes the
 		// 56-byte block.
-		System.Reflection.MethodInfo[] array = GetMethods(i);
-		CDotNetMethod* result;
-		CDotNetMethod* ptr = (CDotNetMethod*)@new(56UL);
-		bool flag = false;
+		System.Reflection.MethodInfo[] tabMethods = GetMethods(i);
+		CDotNetMethod* pclMethod;
+		CDotNetMethod* pBlock = (CDotNetMethod*)@new(56UL);
+		bool bConstructed = false;
 		try
 		{
-			if (ptr != null)
+			if (pBlock != null)
 			{
-				result = ConstructMethod(ptr, array[nIndex]);
+				pclMethod = ConstructMethod(pBlock, tabMethods[nIndex]);
 			}
 			else
 			{
-				result = null;
+				pclMethod = null;
 			}
-			flag = true;
+			bConstructed = true;
 		}
 		finally
 		{
-			if (!flag)
+			if (!bConstructed)
 			{
-				delete(ptr);
+				delete(pBlock);
 			}
 		}
-		return (IDotNetMethod*)result;
+		return (IDotNetMethod*)pclMethod;
 	}
 
     internal static unsafe int InvokeMethodByNumber(CDotNetType* i, int nNumeroMethode, CSLevel* pclPile, int nNbParamPile, int bValeurRetour, STOperationDotNet* pstOperation)
