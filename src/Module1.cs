@@ -233,8 +233,7 @@ internal partial class Module1
 
     internal static unsafe void CopyAssemblyPath(System.Reflection.Assembly pCallingAssembly, CTString* clstrPath)
 	{
-		string location = pCallingAssembly.Location;
-		WriteAnsiString(clstrPath, location);
+		WriteAnsiString(clstrPath, pCallingAssembly.Location);
 	}
 
     /// <summary>
@@ -265,25 +264,22 @@ internal partial class Module1
 	{
 		// The DateTime constructor throws ArgumentOutOfRangeException if the native fields hold an
 		// invalid date, for example month 0.
-		System.DateTime result = new System.DateTime(GetYear((CDateTimeBase*)pclWLDateTime), GetMonth((CDateTimeBase*)pclWLDateTime), GetDay((CDateTimeBase*)pclWLDateTime), GetHour((CDateTimeBase*)pclWLDateTime), GetMinute((CDateTimeBase*)pclWLDateTime), GetSecond((CDateTimeBase*)pclWLDateTime), GetMillisecond((CDateTimeBase*)pclWLDateTime));
-		return result;
+		return new System.DateTime(GetYear((CDateTimeBase*)pclWLDateTime), GetMonth((CDateTimeBase*)pclWLDateTime), GetDay((CDateTimeBase*)pclWLDateTime), GetHour((CDateTimeBase*)pclWLDateTime), GetMinute((CDateTimeBase*)pclWLDateTime), GetSecond((CDateTimeBase*)pclWLDateTime), GetMillisecond((CDateTimeBase*)pclWLDateTime));
 	}
 
     internal static unsafe void WriteAnsiString(CTString* clOut, string clIn)
 	{
 		// The ANSI copy lives in unmanaged memory only for the length of the assign call.
 		// AssignAnsiString has to copy it, because the buffer is freed right after.
-		sbyte* ptr = (sbyte*)Marshal.StringToHGlobalAnsi(clIn);
-		AssignAnsiString(clOut, ptr);
-		IntPtr intPtr = new IntPtr(ptr);
-		Marshal.FreeHGlobal(intPtr);
+		sbyte* pszAnsi = (sbyte*)Marshal.StringToHGlobalAnsi(clIn);
+		AssignAnsiString(clOut, pszAnsi);
+		Marshal.FreeHGlobal(new IntPtr(pszAnsi));
 	}
 
     internal static unsafe string ReadAnsiString(sbyte* pszIn)
 	{
-		IntPtr intPtr = new IntPtr(pszIn);
 		// A null pointer gives a null string.
-		return Marshal.PtrToStringAnsi(intPtr);
+		return Marshal.PtrToStringAnsi(new IntPtr(pszIn));
 	}
 
     internal static ushort GetNativeTypeCode(object pNetObject)
@@ -413,16 +409,11 @@ internal partial class Module1
 		{
 			return System.IO.SeekOrigin.Current;
 		}
-		System.IO.SeekOrigin seekOrigin;
 		if (eMethod == 2)
 		{
-			seekOrigin = System.IO.SeekOrigin.End;
+			return System.IO.SeekOrigin.End;
 		}
-		else
-		{
-			seekOrigin = System.IO.SeekOrigin.Begin;
-		}
-		return seekOrigin;
+		return System.IO.SeekOrigin.Begin;
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -1037,12 +1028,11 @@ internal partial class Module1
 
     internal static unsafe System.Type LoadTypeByName(sbyte* pszTypeName, CXError* pclError)
 	{
-		System.Type result = null;
 		try
 		{
 			// This uses the throwOnError overload, so a name that cannot be resolved lands in the
 			// catch block and goes to pclError instead of returning null silently.
-			result = System.Type.GetType(new string(pszTypeName), true);
+			return System.Type.GetType(new string(pszTypeName), true);
 		}
 		catch (Exception err)
 		{
@@ -1051,7 +1041,6 @@ internal partial class Module1
 			SetErrorFromException(pclError, err, 0L);
 			return null;
 		}
-		return result;
 	}
 
     internal static unsafe int GetMethodCount(CDotNetType* i)
