@@ -458,7 +458,7 @@ namespace WL
 		public override WDObjet pclGetClone()
 		{
 			// The clone is built from this object's engine value, so it copies the value.
-			return new WDEntier((WDObjet)this);
+			return new WDEntier(this);
 		}
 
 		public override ushort eGetTypeWL()
@@ -505,7 +505,7 @@ namespace WL
 
 		public override WDObjet pclGetClone()
 		{
-			return new WDChaine((WDObjet)this);
+			return new WDChaine(this);
 		}
 
 		public override ushort eGetTypeWL()
@@ -575,7 +575,7 @@ namespace WL
 
 		public override WDObjet pclGetClone()
 		{
-			return new WDReel((WDObjet)this);
+			return new WDReel(this);
 		}
 
 		public override ushort eGetTypeWL()
@@ -624,7 +624,7 @@ namespace WL
 
 		public override WDObjet pclGetClone()
 		{
-			return new WDBooleen((WDObjet)this);
+			return new WDBooleen(this);
 		}
 
 		public override ushort eGetTypeWL()
@@ -674,7 +674,7 @@ namespace WL
 
 		public override WDObjet pclGetClone()
 		{
-			return new WDDate((WDObjet)this);
+			return new WDDate(this);
 		}
 
 		public override ushort eGetTypeWL()
@@ -720,7 +720,7 @@ namespace WL
 
 		public override WDObjet pclGetClone()
 		{
-			return new WDDateHeure((WDObjet)this);
+			return new WDDateHeure(this);
 		}
 
 		public override ushort eGetTypeWL()
@@ -766,7 +766,7 @@ namespace WL
 
 		public override WDObjet pclGetClone()
 		{
-			return new WDHeure((WDObjet)this);
+			return new WDHeure(this);
 		}
 
 		public override ushort eGetTypeWL()
@@ -812,7 +812,7 @@ namespace WL
 
 		public override WDObjet pclGetClone()
 		{
-			return new WDMonetaire((WDObjet)this);
+			return new WDMonetaire(this);
 		}
 
 		public override ushort eGetTypeWL()
