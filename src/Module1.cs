@@ -24,7 +24,6 @@ internal partial class Module1
 
     internal static unsafe int ReleaseCookie(void* cookie)
 	{
-		GC.KeepAlive(int.MaxValue);
 		return 0;
 	}
 
@@ -137,10 +136,6 @@ internal partial class Module1
 		{
 			ThrowNestedModuleLoadException(innerException, ex);
 		}
-		catch
-		{
-			ThrowNestedModuleLoadException(innerException, null);
-		}
 	}
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -151,13 +146,13 @@ internal partial class Module1
 	{
 		bool bCounted = false;
 		// The empty try with a finally makes the increment and bCounted = true happen together
-		// even if a thread abort arrives. The catch blocks undo the count only when bCounted
+		// even if a thread abort arrives. The catch block undoes the count only when bCounted
 		// is true.
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
 			// The handle's target is set to the failure text before any work begins, so the catch
-			// blocks can read it back as the message for the load exception.
+			// block can read it back as the message for the load exception.
 			SetHandleTarget((GcHandleRef*)i, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
@@ -179,14 +174,6 @@ internal partial class Module1
 				HandleFailedCleanup(i, innerException);
 			}
 			ThrowModuleLoadException(GetHandleTarget((GcHandleRef*)i), innerException);
-		}
-		catch
-		{
-			if (bCounted)
-			{
-				HandleFailedCleanup(i, null);
-			}
-			ThrowModuleLoadException(GetHandleTarget((GcHandleRef*)i), null);
 		}
 	}
 
